@@ -1,0 +1,93 @@
+using System;
+using System.Linq.Expressions;
+using EvveVex.Domain.Interfaces;
+using EvveVex.Domain.Enumerators;
+using GraphQL.Types;
+using EvveVex.GraphQL.Simplify.Interfaces;
+using EvveVex.GraphQL.Simplify.TypeValues;
+
+namespace EvveVex.GraphQL.Simplify.Queries
+{
+    public abstract class AppQueryInfo<TEntity, TQuery> : ObjectGraphType<IQueryInfo<TEntity>>, IQueryInfo<TEntity>
+                                                            where TEntity : class, IAggregationRoot
+                                                            where TQuery : ObjectGraphType<TEntity>
+    {        
+        private readonly IServiceProvider _service = null;
+        protected abstract void SetFieldsConfiguration();
+        public bool UseAuthenticate { get; private set; }
+        public long TotalRecords { get; set; }
+        public long TotalResults { get; set; }
+        public object Collection { get; set; }
+        public event OnResolve<TEntity> OnResolve;        
+        public AppQueryInfo(IServiceProvider service)
+        {
+            SetFieldsConfiguration();
+            ConfigureArguments();
+
+            Field<long>(x => x.TotalRecords);
+            Field<long>(x => x.TotalResults);
+            // Added after ConfigureArguments, so these three fields get no Sort argument.
+            Field("Collection", typeof(ListGraphType<TQuery>));
+            _service = service;            
+        }     
+        public virtual object Resolve(Dictionary<string, IEnumerable<BaseValue<object>>> arguments, IEnumerable<string> fields,
+                                              Dictionary<string, SortOrder> sortedFields, int top, int page, string token)
+        {
+            // Builds one filter expression from all argument lists, keyed by property name.
+            var expression = ExpressionFactory.GetExpression<TEntity>(arguments);
+            var currentFilds = fields.Select(x => x.ToLower()).ToList();
+
+            // The wrapper fields are not entity columns, so they are dropped from the field list.
+            currentFilds.Remove("TotalRecords".ToLower());
+            currentFilds.Remove("TotalResults".ToLower());
+            currentFilds.Remove("Collection".ToLower());
+
+            IRepositoryRead<TEntity> repository;
+            
+            // The lock is on this instance only, so it does not serialise writers of the static
+            // token across instances.
+            lock (this)
+            {
+                QueryEnviroment.Token = token;                
+                // Throws when no read repository for TEntity is registered.
+                repository = _service.GetService(typeof(IRepositoryRead<TEntity>)) as IRepositoryRead<TEntity> ?? throw new MemberAccessException();
+            }            
+
+            // Handlers may replace the filter and change top and page before any query runs.
+            OnResolve?.Invoke(ref expression, sortedFields, ref top, ref page, token);
+
+            // Only this query gets the sort order; the counts below do not need it.
+            var collectionQuery = repository.GetData(expression, sortedFields, top, page);
+            
+            // Same filter and paging, unsorted: counts the rows on this page.
+            var totalFilteredQuery = repository.GetData(expression, null, top, page);
+            var totalResults = totalFilteredQuery.Select(x => x.Id).Count();
+
+            // Zero top and page request no paging, so this counts every match.
+            var totalRecordsQuery = repository.GetData(expression, null, 0, 0);
+            var totalRecords = totalRecordsQuery.Select(x => x.Id).Count();
+
+            TotalRecords = totalRecords;
+            TotalResults = totalResults;
+            Collection = collectionQuery;
+
+            // Returns itself so the wrapper fields resolve from the values set above.
+            return this;
+        }
+        private void ConfigureArguments()
+        {
+            Fields.ToList().ForEach(field =>
+            {
+                field.Arguments ??= new QueryArguments(Array.Empty<QueryArgument>());
+
+                var arguments = field.Arguments;
+
+                arguments.Add(new QueryArgument<EnumerationGraphType<SortOrder>>
+                {
+                    Name = "Sort",
+                    DefaultValue = SortOrder.Ascending
+                });
+            });
+        }
+    }
+}
