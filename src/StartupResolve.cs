@@ -75,7 +75,7 @@ public static class StartupResolve
         services.AddScoped<DecimalGraphType>();
         services.AddScoped<FloatGraphType>();
         services.AddScoped<IntGraphType>();
-        services.AddScoped<ULongGraphType>();
+        services.AddScoped<LongGraphType>();
         services.AddScoped<ShortGraphType>();
         services.AddScoped<StringGraphType>();
         services.AddScoped<GuidGraphType>();
@@ -87,5 +87,6 @@ public static class StartupResolve
 
     public static void Configure(IApplicationBuilder app)
     {
+        app.UseGraphQL();
     }
 }

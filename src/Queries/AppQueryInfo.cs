@@ -2,19 +2,23 @@ using System;
 using System.Linq.Expressions;
 using EvveVex.Domain.Interfaces;
 using EvveVex.Domain.Enumerators;
+using EvveVex.Jwt.Interfaces;
+using GraphQL;
 using GraphQL.Types;
 using EvveVex.GraphQL.Simplify.Interfaces;
 using EvveVex.GraphQL.Simplify.TypeValues;
 
 namespace EvveVex.GraphQL.Simplify.Queries
 {
-    public abstract class AppQueryInfo<TEntity, TQuery> : ObjectGraphType<IQueryInfo<TEntity>>, IQueryInfo<TEntity>
+    public abstract class AppQueryInfo<TEntity, TQuery> : ObjectGraphType<IQueryInfo<TEntity>>, IQueryInfo<TEntity>, IAppQuery
                                                             where TEntity : class, IAggregationRoot
                                                             where TQuery : ObjectGraphType<TEntity>
     {        
         private readonly IServiceProvider _service = null;
         protected abstract void SetFieldsConfiguration();
-        public bool UseAuthenticate { get; private set; }
+        public bool UsingAuthentication { get; protected set; }
+        public bool UsingAuthenticationEntityName { get; protected set; }
+        public bool UsingAuthenticationTenantId { get; protected set; }
         public long TotalRecords { get; set; }
         public long TotalResults { get; set; }
         public object Collection { get; set; }
@@ -30,6 +34,11 @@ namespace EvveVex.GraphQL.Simplify.Queries
             Field("Collection", typeof(ListGraphType<TQuery>));
             _service = service;            
         }     
+        public Type EntityType() => typeof(TEntity);
+        public virtual void BeforeAutheticate(IJwtOptions options, string entityName) { }
+        public virtual void AfterAuthenticate(IUser user) { }
+        public virtual void OnArgumentResolve(QueryArguments arguments) { }
+        public virtual void OnResolveFieldContext(IResolveFieldContext<object> fieldContext) { }
         public virtual object Resolve(Dictionary<string, IEnumerable<BaseValue<object>>> arguments, IEnumerable<string> fields,
                                               Dictionary<string, SortOrder> sortedFields, int top, int page, string token)
         {

@@ -24,7 +24,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
 
         private static BinaryExpression GetOperation(Operation operation, Expression member, Expression constant)
         {
-            // Operations without a case here, such as IsNullOrWhiteSpace, fall back to equality.
+            // Operations without a case here fall back to equality.
             return operation switch
             {
                 Operation.EqualTo => Expression.Equal(member, constant),
@@ -39,6 +39,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
                 Operation.GreaterThanOrEqualTo => Expression.GreaterThanOrEqual(member, constant),
                 Operation.LessThan => Expression.LessThan(member, constant),
                 Operation.LessThanOrEqualTo => Expression.LessThanOrEqual(member, constant),
+                Operation.IsNullOrWhiteSpace => IsNullOrWhiteSpaceExpression(member),
                 _ => Expression.Equal(member, constant)
             };
         }
@@ -52,7 +53,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
         {
             var parameter = Expression.Parameter(typeof(TEntity), "entity");
             // The filter starts as an always-true comparison so an empty or null argument set
-            // yields a lambda that matches every entity, and each field can be chained onto it.
+            // yields a lambda that matches every entity.
             var bodyExpression = Expression.Equal(Expression.Constant(true), Expression.Constant(true));
 
             if (arguments != null && arguments.Any())
@@ -111,7 +112,12 @@ namespace EvveVex.GraphQL.Simplify.Queries
                     }
                 }
 
-                foreach (var value in fields)
+                // The first field group replaces the always-true start, so an Or on it cannot
+                // match every entity.
+                if (fields.Any())
+                    bodyExpression = fields[0].Item2;
+
+                foreach (var value in fields.Skip(1))
                 {
                     // The connector of a field's first value decides how the whole field group
                     // joins the filter built so far; groups are applied in dictionary order, left
@@ -289,6 +295,15 @@ namespace EvveVex.GraphQL.Simplify.Queries
             var call = Expression.Call(member, method, x);
 
             return Expression.Equal(call, Expression.Constant(endsWith));
+        }
+
+        private static BinaryExpression IsNullOrWhiteSpaceExpression(Expression member)
+        {
+            var method = typeof(string).GetMethod(nameof(string.IsNullOrWhiteSpace), new[] { typeof(string) }) ?? throw new ArgumentNullException();
+
+            var call = Expression.Call(method, member);
+
+            return Expression.Equal(call, Expression.Constant(true));
         }
         #endregion
         #region private classes

@@ -61,7 +61,7 @@ public class ComplexInputTypes<TType> : InputObjectGraphType where TType : class
                     Field<FloatGraphType>(item.Name);
 
                 else if (type.Equals(typeof(long)))
-                    Field<ULongGraphType>(item.Name);
+                    Field<LongGraphType>(item.Name);
 
                 else if (type.Equals(typeof(short)))
                     Field<ShortGraphType>(item.Name);
