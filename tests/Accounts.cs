@@ -19,6 +19,7 @@ public class Account : IAggregationRoot
     public Kind Kind { get; set; }
     public Guid TenantId { get; set; }
     public Guid GroupId { get; set; }
+    public bool? Active { get; set; }
 }
 
 public class AccountType : AppQuery<Account>

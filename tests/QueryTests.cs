@@ -27,10 +27,10 @@ public class QueryTests
 
     private static readonly Account[] Rows =
     [
-        new() { Id = new Guid("00000000-0000-0000-0000-000000000001"), Name = "alpha", Balance = 100, Kind = Kind.Person, TenantId = T1, GroupId = G1 },
-        new() { Id = new Guid("00000000-0000-0000-0000-000000000002"), Name = "beta", Balance = -50, Kind = Kind.Company, TenantId = T1, GroupId = G1 },
+        new() { Id = new Guid("00000000-0000-0000-0000-000000000001"), Name = "alpha", Balance = 100, Kind = Kind.Person, TenantId = T1, GroupId = G1, Active = true },
+        new() { Id = new Guid("00000000-0000-0000-0000-000000000002"), Name = "beta", Balance = -50, Kind = Kind.Company, TenantId = T1, GroupId = G1, Active = false },
         new() { Id = new Guid("00000000-0000-0000-0000-000000000003"), Name = "gamma", Balance = 0, Kind = Kind.Person, TenantId = T1, GroupId = G2 },
-        new() { Id = new Guid("00000000-0000-0000-0000-000000000004"), Name = "delta", Balance = 20, Kind = Kind.Company, TenantId = T2, GroupId = G1 },
+        new() { Id = new Guid("00000000-0000-0000-0000-000000000004"), Name = "delta", Balance = 20, Kind = Kind.Company, TenantId = T2, GroupId = G1, Active = true },
         new() { Id = new Guid("00000000-0000-0000-0000-000000000005"), Name = "epsilon", Balance = 7, Kind = Kind.Person, TenantId = T2, GroupId = G2 },
     ];
 
@@ -79,7 +79,7 @@ public class QueryTests
         Assert.Equal(["accounts", "secureAccounts"], fields.Select(x => x.GetProperty("name").GetString()));
         var arguments = fields[0].GetProperty("args").EnumerateArray().Select(x =>
             x.GetProperty("name").GetString() + ":" + (x.GetProperty("type").GetProperty("ofType").ValueKind == JsonValueKind.Null ? "" : x.GetProperty("type").GetProperty("ofType").GetProperty("name").GetString()));
-        Assert.Equal("validateToken:String limit:Int page:Int id:GuidValue name:StringValue balance:LongValue kind:StringValue tenantId:GuidValue groupId:GuidValue note:", string.Join(" ", arguments));
+        Assert.Equal("validateToken:String limit:Int page:Int id:GuidValue name:StringValue balance:LongValue kind:StringValue tenantId:GuidValue groupId:GuidValue active:BoolValue note:", string.Join(" ", arguments));
     }
 
     [Fact]
@@ -119,6 +119,7 @@ public class QueryTests
     [InlineData("name: [{operation: EqualTo, connector: Or, value: \"beta\"}], balance: [{operation: GreaterThan, connector: Or, value: 50}]", "alpha,beta")]
     [InlineData("kind: [{operation: EqualTo, connector: And, value: \"Company\"}]", "beta,delta")]
     [InlineData("id: [{operation: EqualTo, connector: And, value: \"00000000-0000-0000-0000-000000000003\"}]", "gamma")]
+    [InlineData("active: [{operation: EqualTo, connector: And, value: true}]", "alpha,delta")]
     public async Task Filter_gives_the_right_rows(string filter, string expected)
     {
         var answer = await Run(Provider(), $"{{ accounts({filter}) {{ totalRecords totalResults collection {{ name(sort: ASCENDING) }} }} }}");

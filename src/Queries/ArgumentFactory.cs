@@ -51,7 +51,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
             else if (propertyType.Equals(typeof(SortOrder)))
                 return GetArgumentTo<TypeValues.OrderValue>(name);
             
-            else if (propertyType.Equals(typeof(bool)) || propertyType.Equals(typeof(bool)))
+            else if (propertyType.Equals(typeof(bool)) || propertyType.Equals(typeof(bool?)))
                 return GetArgumentTo<TypeValues.BoolValue>(name);
 
             else if (propertyType.Equals(typeof(Guid)))

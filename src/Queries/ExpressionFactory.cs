@@ -85,12 +85,12 @@ namespace EvveVex.GraphQL.Simplify.Queries
                         else 
                         {
                             // Convert.ChangeType needs the value to be convertible to the property
-                            // type; a value that cannot be converted throws here rather than when
-                            // the filter runs.
-                            newValue = Convert.ChangeType(arg.Value, member.Type); 
+                            // type (its underlying type when nullable); a value that cannot be
+                            // converted throws here rather than when the filter runs.
+                            newValue = Convert.ChangeType(arg.Value, Nullable.GetUnderlyingType(member.Type) ?? member.Type); 
                         }
 
-                        var constant = Expression.Constant(newValue);
+                        var constant = Expression.Constant(newValue, member.Type);
 
                         var body = GetOperation(arg.Operation, member, constant);
 
