@@ -63,7 +63,6 @@ internal class MacroQuery : ObjectGraphType
 
         if (appQuery.UsingAuthentication)
         {
-            var _jwtOptions = this._jwtOptions;
             var entityName = appQuery.UsingAuthenticationEntityName ? appQuery.EntityType().Name : null;
             appQuery.BeforeAutheticate(_jwtOptions, entityName);
 
@@ -109,7 +108,7 @@ internal class MacroQuery : ObjectGraphType
         var arguments = resolveContext.Arguments?.GetArgumentFields();
 
         // Only subfields of "collection" are read; a query without that selection throws below.
-        var innerJoins = resolveContext.SubFields?["collection"].Item1.SelectionSet?.Selections
+        var selectedFields = resolveContext.SubFields?["collection"].Item1.SelectionSet?.Selections
                 .Select(x =>
                 {
                     var name = x.GetType().GetProperty("Name")?.GetValue(x)?.ToString() ?? string.Empty;
@@ -139,7 +138,7 @@ internal class MacroQuery : ObjectGraphType
                     };
                 });
 
-        if (innerJoins is null)
+        if (selectedFields is null)
         {
             throw new NoFieldFoundException();
         }
@@ -155,17 +154,17 @@ internal class MacroQuery : ObjectGraphType
                 auth[item.Key] = item.Value;
             }
 
-        var joins = new Dictionary<string, SortOrder>();
+        var sortedFields = new Dictionary<string, SortOrder>();
 
-        // Only fields with a parsed sort order go into joins; every selected name is still passed
+        // Only fields with a parsed sort order go into sortedFields; every selected name is still passed
         // as a field.
-        foreach (var item in innerJoins.Where(x => x.sortOrder.HasValue))
+        foreach (var item in selectedFields.Where(x => x.sortOrder.HasValue))
         {
-            joins[item.name] = item.sortOrder ?? SortOrder.Ascending;
+            sortedFields[item.name] = item.sortOrder ?? SortOrder.Ascending;
         }
 
 
-        return appQuery.Resolve(auth, innerJoins.Select(x => x.name), joins, limit, page, validateToken);
+        return appQuery.Resolve(auth, selectedFields.Select(x => x.name), sortedFields, limit, page, validateToken);
     }
     /// <summary>
     /// The fixed arguments come first, then one argument per entity property, and the handler may
