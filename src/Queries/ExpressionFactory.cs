@@ -65,7 +65,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
                     var field = argument.Key;
 
                     BinaryExpression expressBody = null;
-                    BaseValue<object> firtstValue = null;
+                    BaseValue<object> firstValue = null;
 
                     foreach (var arg in argument.Value)
                     {
@@ -79,8 +79,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
                         // null value becomes an empty string, which Parse rejects.
                         if(member.Type.BaseType != null && member.Type.BaseType.Equals(typeof(Enum)))
                         {
-                            var type = member.Type;
-                            newValue = Enum.Parse(type, $"{arg.Value ?? string.Empty}");
+                            newValue = Enum.Parse(member.Type, $"{arg.Value ?? string.Empty}");
                         }
                         else 
                         {
@@ -95,7 +94,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
                         var body = GetOperation(arg.Operation, member, constant);
 
                         if (expressBody == null) {
-                            firtstValue = arg;
+                            firstValue = arg;
                             expressBody = body;
                         }
                         else {
@@ -106,9 +105,9 @@ namespace EvveVex.GraphQL.Simplify.Queries
                         }
                     }
 
-                    if (firtstValue != null && expressBody != null)
+                    if (firstValue != null && expressBody != null)
                     {
-                        fields.Add((firtstValue, expressBody));
+                        fields.Add((firstValue, expressBody));
                     }
                 }
 
@@ -141,7 +140,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
             var parameter = Expression.Parameter(typeof(TEntity), "entity");
             var properties = typeof(TEntity).GetProperties();
 
-            var mbs = new List<MemberBinding>();
+            var memberBindings = new List<MemberBinding>();
 
             foreach (var field in fields)
             {
@@ -149,13 +148,13 @@ namespace EvveVex.GraphQL.Simplify.Queries
                 // as given.
                 var column = properties.FirstOrDefault(x => x.Name.ToLower().Equals(field.ToLower())) ?? throw new NoFieldFoundException();
                 var property = Expression.Property(parameter, field);
-                mbs.Add(Expression.Bind(column, property));
+                memberBindings.Add(Expression.Bind(column, property));
             }
 
             // The projection builds a new TEntity with a parameterless constructor and copies only
             // the requested properties; the others keep their default values.
-            var newSt = Expression.New(typeof(TEntity));
-            var memberInit = Expression.MemberInit(newSt, mbs.ToArray());
+            var newEntity = Expression.New(typeof(TEntity));
+            var memberInit = Expression.MemberInit(newEntity, memberBindings.ToArray());
 
             var lambda = Expression.Lambda<Func<TEntity, object>>(memberInit, parameter);
 
@@ -267,9 +266,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
             // The single-string overload is chosen explicitly because string.Contains has several
             // overloads; the member must be a string property.
             var method = typeof(string).GetMethod(nameof(string.Contains), new[] { typeof(string) }) ?? throw new ArgumentNullException();
-            var x = new[] { constant };
-
-            var call = Expression.Call(member, method, x);
+            var call = Expression.Call(member, method, constant);
 
             // Comparing the call result with the flag lets one builder serve both the positive and
             // negated operations.
@@ -280,9 +277,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
         private static BinaryExpression StartsWithExpression(bool startsWith, Expression member, Expression constant)
         {
             var method = typeof(string).GetMethod(nameof(string.StartsWith), new[] { typeof(string) }) ?? throw new ArgumentNullException();
-            var x = new[] { constant };
-
-            var call = Expression.Call(member, method, x);
+            var call = Expression.Call(member, method, constant);
 
             return Expression.Equal(call, Expression.Constant(startsWith));
         }
@@ -290,9 +285,7 @@ namespace EvveVex.GraphQL.Simplify.Queries
         private static BinaryExpression EndsWithExpression(bool endsWith, Expression member, Expression constant)
         {
             var method = typeof(string).GetMethod(nameof(string.EndsWith), new[] { typeof(string) }) ?? throw new ArgumentNullException();
-            var x = new[] { constant };
-
-            var call = Expression.Call(member, method, x);
+            var call = Expression.Call(member, method, constant);
 
             return Expression.Equal(call, Expression.Constant(endsWith));
         }
