@@ -20,9 +20,9 @@ namespace EvveVex.GraphQL.Simplify.ComplexTypes
 
             foreach (var value in values) 
             {
-                var vleName = value.ToString() ?? string.Empty;
+                var valueName = value.ToString() ?? string.Empty;
                 // The description shows the member's numeric value, for example 2 for Contains.
-                Add(vleName, value, $"Valule to field {vleName} is {(int)value}");
+                Add(valueName, value, $"Valule to field {valueName} is {(int)value}");
             }
         }
     }

@@ -44,12 +44,12 @@ namespace EvveVex.GraphQL.Simplify.Queries
         {
             // Builds one filter expression from all argument lists, keyed by property name.
             var expression = ExpressionFactory.GetExpression<TEntity>(arguments);
-            var currentFilds = fields.Select(x => x.ToLower()).ToList();
+            var currentFields = fields.Select(x => x.ToLower()).ToList();
 
             // The wrapper fields are not entity columns, so they are dropped from the field list.
-            currentFilds.Remove("TotalRecords".ToLower());
-            currentFilds.Remove("TotalResults".ToLower());
-            currentFilds.Remove("Collection".ToLower());
+            currentFields.Remove("TotalRecords".ToLower());
+            currentFields.Remove("TotalResults".ToLower());
+            currentFields.Remove("Collection".ToLower());
 
             IRepositoryRead<TEntity> repository;
             

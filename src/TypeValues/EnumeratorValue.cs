@@ -1,9 +1,9 @@
 namespace EvveVex.GraphQL.Simplify.TypeValues
 {
     /// <summary>
-    /// Enum is a type parameter here, not System.Enum, so any type fits.
+    /// Filter condition whose value is an enum choice.
     /// </summary>
-    public class EnumeratorValue<Enum> : BaseValue<Enum>
+    public class EnumeratorValue<TEnum> : BaseValue<TEnum>
     {
     }
 }
